@@ -1,0 +1,10 @@
+namespace PrireFen.Entities
+{
+    /// <summary>
+    /// Values are implicit, 0 to 3 by declaration order; reordering changes them.
+    /// </summary>
+    public enum ProgramType
+    {
+        Money, Bonus, Product, Discount
+    }
+}

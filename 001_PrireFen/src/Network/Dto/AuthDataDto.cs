@@ -1,0 +1,7 @@
+namespace PrireFen.Network.Dto
+{
+    /// <summary>
+    /// Record equality compares both Credential and SearchScope.
+    /// </summary>
+    internal sealed record AuthDataDto(string Credential, UserSearchScope SearchScope);
+}

@@ -1,0 +1,26 @@
+using Arbus.Network;
+using System;
+using System.Net.Http.Headers;
+
+namespace WaiterCloudClient.Network.HttpContexts;
+
+/// <summary>
+/// Provides the base address and the Authorization header that every request sent through this
+/// context carries.
+/// </summary>
+internal class WaiterCloudHttpClientContext(INativeHttpClient httpClientHandler) : HttpClientContext(httpClientHandler)
+{
+    private const string _waiterCloudUrl = "https://service-api.example/";
+    private const string _waiterCloudApiKey = "<API_KEY>";
+
+    public override Uri GetBaseUri()
+    {
+        return new Uri(_waiterCloudUrl);
+    }
+
+    protected override void AddHeaders(HttpRequestHeaders headers)
+    {
+        // The key is sent as the raw header value, with no scheme prefix.
+        headers.Add("Authorization", _waiterCloudApiKey);
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using AlcoholMarking.Extensions;
+using AlcoholMarking.Infrastructure;
+using Resto.Front.Api;
+
+namespace AlcoholMarking.Repositories;
+
+/// <summary>
+/// Each subclass keeps one T per order under its own ExternalDataKey.
+/// </summary>
+public abstract class ExternalDataRepository<T>
+{
+    protected abstract string ExternalDataKey { get; }
+
+    protected ExternalDataRepository(IOperationService operationService)
+    {
+    }
+
+    protected T Get(Guid orderId, T defaultValue)
+    {
+        return defaultValue;
+    }
+
+    protected void Save(T data, Guid orderId)
+    {
+    }
+}
