@@ -71,6 +71,9 @@ internal class Card5PosServer : ICard5PosServer
     /// </summary>
     public async Task<Card5Client> FindClient(string value)
     {
+        if (cardAdvanced.ConfigurationValid)
+            return new Card5Client(await cardAdvanced.GuestFromAdvancedServer(value).ConfigureAwait(false));
+
         static bool NotFoundOrBadRequest(NetworkException e)
             => e.StatusCode == HttpStatusCode.BadRequest;
 

@@ -5,6 +5,6 @@ namespace PrireFen.Entities
     /// </summary>
     public enum ProgramType
     {
-        Money, Bonus, Product, Discount
+        Deposit, Bonus, Product, Discount
     }
 }

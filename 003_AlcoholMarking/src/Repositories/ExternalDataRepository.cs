@@ -12,16 +12,20 @@ public abstract class ExternalDataRepository<T>
 {
     protected abstract string ExternalDataKey { get; }
 
+    private readonly IOperationService operationService;
+
     protected ExternalDataRepository(IOperationService operationService)
     {
+        this.operationService = operationService;
     }
 
     protected T Get(Guid orderId, T defaultValue)
     {
-        return defaultValue;
+        return operationService.GetExternalData<T>(orderId, ExternalDataKey) ?? defaultValue;
     }
 
     protected void Save(T data, Guid orderId)
     {
+        operationService.SaveExternalData(orderId, ExternalDataKey, data);
     }
 }

@@ -12,6 +12,8 @@ namespace PrireFen.Network.Endpoints
     {
         private AuthDataDto _authData;
 
+        public FindGuestEndpoint(AuthDataDto authData) : base(HttpMethod.Post, "v1/authorize") => _authData = authData;
+
         public override TimeSpan Timeout => TimeSpan.FromSeconds(2);
 
         public override HttpContent CreateContent() => ToJson(new { AuthData = _authData });

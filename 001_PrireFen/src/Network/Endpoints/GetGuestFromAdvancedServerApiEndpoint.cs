@@ -1,4 +1,5 @@
 using System;
+using System.Net.Http;
 using System.Net.Http.Headers;
 using Arbus.Network;
 using PrireFen.Network.Dto;
@@ -11,6 +12,8 @@ namespace PrireFen.Network.Endpoints
     internal class GetGuestFromAdvancedServerApiEndpoint : ApiEndpoint<CardAdvancedResult>
     {
         private string _token;
+
+        public GetGuestFromAdvancedServerApiEndpoint(Uri uri, string token) : base(HttpMethod.Get, uri.ToString()) => _token = token;
 
         public override TimeSpan Timeout => TimeSpan.FromSeconds(5);
 

@@ -12,6 +12,8 @@ namespace PrireFen.Network.Endpoints
     {
         private AuthDataDto _authData;
 
+        public GetUserWalletsEndpoint(AuthDataDto authData) : base(HttpMethod.Post, "v1/getUserWallets") => _authData = authData;
+
         public override TimeSpan Timeout => TimeSpan.FromSeconds(2);
 
         public override HttpContent CreateContent() => ToJson(new { Request = new { AuthData = _authData } });

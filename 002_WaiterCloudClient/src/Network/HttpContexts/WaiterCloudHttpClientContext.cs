@@ -5,7 +5,7 @@ using System.Net.Http.Headers;
 namespace WaiterCloudClient.Network.HttpContexts;
 
 /// <summary>
-/// Provides the base address and the Authorization header that every request sent through this
+/// Provides the base address (the WAITER_CLOUD_URL environment variable, else the service's own) and the Authorization header that every request sent through this
 /// context carries.
 /// </summary>
 internal class WaiterCloudHttpClientContext(INativeHttpClient httpClientHandler) : HttpClientContext(httpClientHandler)
@@ -15,7 +15,7 @@ internal class WaiterCloudHttpClientContext(INativeHttpClient httpClientHandler)
 
     public override Uri GetBaseUri()
     {
-        return new Uri(_waiterCloudUrl);
+        return new Uri(Environment.GetEnvironmentVariable("WAITER_CLOUD_URL") ?? _waiterCloudUrl);
     }
 
     protected override void AddHeaders(HttpRequestHeaders headers)

@@ -143,11 +143,15 @@ namespace FoodPairings.Services.Analytics
                 terminalsGroup.Id);
         }
         
+        /// <summary>
+        /// Each suggested product is sent as a group of its own.
+        /// </summary>
         private WaiterCloudClient.Models.FoodPairingDto MapFoodPairingToDto(FoodPairing foodPairing) => 
             new WaiterCloudClient.Models.FoodPairingDto(
                 foodPairing.Id,
                 foodPairing.TriggerProducts.Select(MapProductIdToProductDto).ToList(),
-                foodPairing.SuggestedProducts.Select(MapProductIdToProductDto).ToList());
+                foodPairing.SuggestedProducts.Select(MapProductIdToProductDto)
+                    .Select(x => new SuggestedGroupDto(x.Id, x.Name, [x])).ToList());
 
         private ProductDto MapProductIdToProductDto(Guid productId)
         {

@@ -13,6 +13,12 @@ namespace PrireFen.Network.Endpoints.GetPayments
         private Guid _orderId;
         private List<Guid> _wallets;
 
+        public GetPaymentsEndpoint(Guid orderId, List<Guid>? wallets) : base(HttpMethod.Post, "v1/getPayments")
+        {
+            _orderId = orderId;
+            _wallets = wallets;
+        }
+
         public override TimeSpan Timeout => TimeSpan.FromSeconds(4);
         public override HttpContent CreateContent() => this.ToJson(new { Request = new { OrderId = _orderId, Wallets = _wallets } });
         public class ResponseDto

@@ -14,6 +14,8 @@ namespace PrireFen.Network.Endpoints.Pay
     internal class PayEndpoint : ApiEndpoint
     {
         private readonly RequestDto _requestDto;
+
+        public PayEndpoint(RequestDto requestDto) : base(HttpMethod.Post, "v1/pay") => _requestDto = requestDto;
         
         public override TimeSpan Timeout => TimeSpan.FromSeconds(5);
         

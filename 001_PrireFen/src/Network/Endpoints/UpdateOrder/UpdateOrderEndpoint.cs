@@ -20,6 +20,8 @@ namespace PrireFen.Network.Endpoints.UpdateOrder
     {
         private Guid _orderId;
 
+        public UpdateOrderEndpoint(Guid orderId) : base(HttpMethod.Post, "v1/updateOrder") => _orderId = orderId;
+
         public override TimeSpan Timeout => TimeSpan.FromSeconds(2);
         public override HttpContent CreateContent() => ToJson(new { Request = new RequestDto(_orderId) });
 
