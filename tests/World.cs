@@ -88,12 +88,13 @@ public sealed class World : IDisposable
         settings = new Dictionary<string, string>(settings ?? [])
         {
             ["CardLoyaltySystem__Url"] = Url,
-            ["WAITER_CLOUD_URL"] = Url + "/cloud/"
+            ["WAITER_CLOUD_URL"] = Url + "/cloud/",
+            ["WAITER_CLOUD_API_KEY"] = "local-cloud-key"
         };
         foreach (var (key, value) in settings)
             Environment.SetEnvironmentVariable(key, value.Replace("{url}", Url));
         Plugin = new Waiter.Plugin.WaiterPlugin();
-        foreach (var key in settings.Keys.Where(x => x != "WAITER_CLOUD_URL"))
+        foreach (var key in settings.Keys.Where(x => x.StartsWith("CardLoyaltySystem")))
             Environment.SetEnvironmentVariable(key, null);
     }
 

@@ -5,7 +5,8 @@ using System.Net.Http.Headers;
 namespace WaiterCloudClient.Network.HttpContexts;
 
 /// <summary>
-/// Provides the base address (the WAITER_CLOUD_URL environment variable, else the service's own) and the Authorization header that every request sent through this
+/// Provides the base address (the WAITER_CLOUD_URL environment variable when set) and the
+/// Authorization header (the key, or WAITER_CLOUD_API_KEY when set) that every request sent through this
 /// context carries.
 /// </summary>
 internal class WaiterCloudHttpClientContext(INativeHttpClient httpClientHandler) : HttpClientContext(httpClientHandler)
@@ -21,6 +22,6 @@ internal class WaiterCloudHttpClientContext(INativeHttpClient httpClientHandler)
     protected override void AddHeaders(HttpRequestHeaders headers)
     {
         // The key is sent as the raw header value, with no scheme prefix.
-        headers.Add("Authorization", _waiterCloudApiKey);
+        headers.Add("Authorization", Environment.GetEnvironmentVariable("WAITER_CLOUD_API_KEY") ?? _waiterCloudApiKey);
     }
 }
