@@ -81,11 +81,11 @@ public static class StandInServers
         });
 
         api.MapPost("/getUserWallets", (Wrapped<AuthorizeRequest> request) =>
-            state.FindGuest(request.Request.AuthData) is { } guest
+            (state.LastGuest = state.FindGuest(request.Request.AuthData)) is { } guest
                 ? Results.Json(new { UserWallets = guest.Wallets.Select(x => new { x.Id, x.Name, x.Balance }) })
                 : BadRequest("Guest not found."));
 
-        // The programs of the guest last looked up: bonus programs with their limits and deposit
+        // The programs of the guest last looked up (by /authorize or /getUserWallets): bonus programs with their limits and deposit
         // programs without; the deposit programs named in Wallets come with their limits.
         api.MapPost("/getPayments", (Wrapped<GetPaymentsRequest> request) =>
         {
