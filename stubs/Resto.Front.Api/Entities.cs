@@ -129,6 +129,5 @@ public class PaymentType : IPaymentType
 public class PaymentItem : IPaymentItem
 {
     public IPaymentType Type { get; set; } = null!;
-    public decimal Sum { get; set; }
     public object? AdditionalData { get; set; }
 }

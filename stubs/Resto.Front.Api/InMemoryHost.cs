@@ -45,10 +45,10 @@ public class InMemoryHost(string dataStorageDirectoryPath) : IOperationService, 
     }
 
     public string? GetOrderExternalData(Guid orderId, string key) =>
-        _externalData.GetValueOrDefault((GetOrderById(orderId).Id, key));
+        _externalData.GetValueOrDefault((orderId, key));
 
     public void SetOrderExternalData(Guid orderId, string key, string value) =>
-        _externalData[(GetOrderById(orderId).Id, key)] = value;
+        _externalData[(orderId, key)] = value;
 
     /// <summary>
     /// What another plug-in does when it registers an operation with the host.
@@ -81,7 +81,7 @@ public class InMemoryHost(string dataStorageDirectoryPath) : IOperationService, 
             throw new PaymentActionFailedException("The payment system can't pay silently.");
 
         var order = Orders.Single(x => x.Id == orderId);
-        var paymentItem = new PaymentItem { Type = GetPaymentTypeById(paymentTypeId), Sum = sum };
+        var paymentItem = new PaymentItem { Type = GetPaymentTypeById(paymentTypeId) };
         processor.PaySilently(sum, order, paymentItem, Guid.NewGuid(), null!, order.Waiter!, null!, context);
         order.Payments = [.. order.Payments, paymentItem];
     }

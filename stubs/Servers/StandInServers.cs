@@ -208,7 +208,7 @@ public record Guest(string Name, string LastName, string Phone, string CardNumbe
 
 public class Wallet
 {
-    public const int Deposit = 0, Bonus = 1;
+    public const int Bonus = 1;
     public Guid Id { get; set; }
     public Guid CampaignId { get; set; }
     public string Name { get; set; } = string.Empty;
