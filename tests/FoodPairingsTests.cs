@@ -88,6 +88,7 @@ public class FoodPairingsTests
         var olga = new User { Name = "Olga" };
         world.Host.Users.Add(olga);
         world.PizzaItem.Waiter = olga;
+        world.LagerItem.Waiter = null;
         var analytics = world.Get<IFoodPairingsAnalyticsService>();
         foreach (var item in new OrderRootItem[] { world.LagerItem, world.PizzaItem, world.SoupItem })
             analytics.TrackFoodPairingItemAdded(world.Order.Id, item.Id);
@@ -97,10 +98,10 @@ public class FoodPairingsTests
 
         await analytics.TrackFoodPairingOrderInfo(world.Order);
 
-        // Lager 180; pizza 270 + 350 with Cheese 50; the deleted soup is left out.
+        // Lager 180, with no waiter; pizza 270 + 350 with Cheese 50; the deleted soup is left out.
         var result = (await analytics.GetFoodPairingsAnalytics(closed, closed.AddHours(1)))!;
         Assert.Equal((850m, 2), (result.TotalRevenue, result.TotalDishes));
-        Assert.Equal([new("Ivan", 180, 1), new("Olga", 670, 1)], result.StatisticsByWaiters.OrderBy(x => x.WaiterName));
+        Assert.Equal([new("", 180, 1), new("Olga", 670, 1)], result.StatisticsByWaiters.OrderBy(x => x.WaiterName));
         Assert.Equal(0, (await analytics.GetFoodPairingsAnalytics(closed.AddHours(-1), closed))!.TotalDishes);
         Assert.Single(world.State.Cloud["order"]);
     }

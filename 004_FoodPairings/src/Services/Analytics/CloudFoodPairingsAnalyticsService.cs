@@ -103,7 +103,6 @@ namespace FoodPairings.Services.Analytics
         /// <inheritdoc />
         public async Task TrackFoodPairingsConfiguration()
         {
-            // Errors here are dropped without a log entry.
             try
             {
                 var configurationDto = await BuildConfigurationDto().ConfigureAwait(false);
@@ -112,9 +111,9 @@ namespace FoodPairings.Services.Analytics
                 if (configurationDto.FoodPairings.Any())
                     await _waiterCloudService.SendFoodPairingsConfiguration(configurationDto).ConfigureAwait(false);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // ignored
+                _logger.LogError(e, "Failed to track food pairings configuration");
             }
         }
         

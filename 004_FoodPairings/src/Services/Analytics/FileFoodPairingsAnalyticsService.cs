@@ -49,7 +49,8 @@ internal class FileFoodPairingsAnalyticsService : IFoodPairingsAnalyticsService
             var totalRevenue = ordersInfo.Sum(x => x.Items.Sum(i => i.ResultSum));
             var totalDishes = ordersInfo.Sum(x => x.Items.Count);
 
-            // Items with no waiter all share the Guid.Empty key and are reported as one group.
+            // Items with no waiter all share the Guid.Empty key and are reported as one group with
+            // an empty waiter name.
             var analyticsByWaiters = ordersInfo
                 .SelectMany(x => x.Items)
                 .GroupBy(x => x.WaiterId)
@@ -74,7 +75,7 @@ internal class FileFoodPairingsAnalyticsService : IFoodPairingsAnalyticsService
     private FoodPairingsAnalyticsDto.AnalyticsByWaiter GenerateAnalyticsByWaiter(
         IGrouping<Guid, FoodPairingOrderItem> group)
     {
-        var waiterName = _operationService.GetUserById(group.Key).Name;
+        var waiterName = group.Key == Guid.Empty ? string.Empty : _operationService.GetUserById(group.Key).Name;
         var totalRevenue = group.Sum(x => x.ResultSum);
         var totalDishes = group.Count();
 
