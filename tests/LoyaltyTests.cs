@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -22,12 +23,12 @@ public class LoyaltyTests
     private static decimal Balance(World world, string walletName, string phone = AnnaPhone) =>
         world.State.Data.Guests.Single(x => x.Phone == phone).Wallets.Single(x => x.Name == walletName).Balance;
 
-    private static async Task<string> BonusWallets(World world)
+    private static async Task<string> BonusWallets(World world, int count = int.MaxValue)
     {
         var posServer = world.Get<ICard5PosServer>();
         await posServer.FindClient(AnnaPhone);
         var wallets = await posServer.GetPaymentLimits(world.Order.Id);
-        return JsonSerializer.Serialize(wallets.Where(x => x.ProgramType == ProgramType.Bonus), GlobalJsonSerializerOptions.Options);
+        return JsonSerializer.Serialize(wallets.Where(x => x.ProgramType == ProgramType.Bonus).Take(count), GlobalJsonSerializerOptions.Options);
     }
 
     [Fact]
@@ -53,6 +54,13 @@ public class LoyaltyTests
 
         Assert.Equal(Translate.CardNonSufficientFunds, error.Message);
         Assert.Equal(300, Balance(world, "Bonuses"));
+
+        // Within the program's limits, but above what the one selected wallet holds.
+        error = Assert.Throws<PaymentActionFailedException>(() =>
+            world.Host.PaySilently(world.Order.Id, world.LoyaltyType.Id, 400, BonusWallets(world, 1).Result));
+
+        Assert.Equal(Translate.CardNonSufficientFunds, error.Message);
+        Assert.Equal((300, 0), (Balance(world, "Bonuses"), world.Order.Payments.Count));
     }
 
     [Fact]
@@ -153,6 +161,7 @@ public class LoyaltyTests
     public async Task SendsOrderAndGetsLoyaltyResult()
     {
         using var world = new World();
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
 
         var result = await world.Get<ICard5PosServer>().UpdateOrder(world.Order.Id);
 
@@ -161,6 +170,9 @@ public class LoyaltyTests
         var items = world.State.Orders[world.Order.Id].GetProperty("items").EnumerateArray().ToList();
         Assert.Equal([0, 0, 2, 1, 1, 3], items.Select(x => x.GetProperty("itemType").GetInt32()));
         Assert.Equal(world.PizzaItem.PrimaryComponent.Id, items[5].GetProperty("parentId").GetGuid());
+        // The fixed format keeps the Gregorian year whatever the machine's culture.
+        Assert.Equal(world.Order.OpenTime.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+            world.State.Orders[world.Order.Id].GetProperty("openTimeString").GetString());
     }
 
     [Fact]

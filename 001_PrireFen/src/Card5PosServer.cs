@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text.Json.Serialization;
@@ -35,16 +36,15 @@ internal sealed class DateFormatConverter : JsonConverter<DateTime>
     public override DateTime Read(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert,
         System.Text.Json.JsonSerializerOptions options)
     {
-        // Parses with the current culture, which differs from the fixed "dd.MM.yyyy HH:mm:ss"
-        // format used when writing. A null token is passed on as an empty string and makes Parse
-        // throw.
-        return DateTime.Parse(reader.GetString() ?? string.Empty);
+        // Parses the fixed "dd.MM.yyyy HH:mm:ss" format used when writing. A null token is passed
+        // on as an empty string and makes ParseExact throw.
+        return DateTime.ParseExact(reader.GetString() ?? string.Empty, "dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
     }
 
     public override void Write(System.Text.Json.Utf8JsonWriter writer, DateTime value,
         System.Text.Json.JsonSerializerOptions options)
     {
-        writer.WriteStringValue(value.ToString("dd.MM.yyyy HH:mm:ss"));
+        writer.WriteStringValue(value.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture));
     }
 }
 
@@ -149,9 +149,9 @@ internal class Card5PosServer : ICard5PosServer
         var limitResponse = await GetPaymentLimits(orderId).ConfigureAwait(false);
 
         // Only limits of the first wallet's program type are summed. For example, bonus limits of
-        // 300 and 200 allow a payment of at most 500.
+        // 300 and 200 allow a payment of at most 500. The selected wallets must cover the sum too.
         if (limitResponse.Where(x => x.ProgramType == wallets.First().ProgramType)
-            .Sum(x => x.MaxPayment) < paymentSum)
+            .Sum(x => x.MaxPayment) < paymentSum || wallets.Sum(x => x.MaxPayment) < paymentSum)
         {
             throw new Resto.Front.Api.Exceptions.PaymentActionFailedException(Resources.CardNonSufficientFunds);
         }

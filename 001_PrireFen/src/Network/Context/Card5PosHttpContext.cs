@@ -53,10 +53,18 @@ internal class Card5PosHttpContext : HttpClientContext, ICard5PosHttpContext
 		{
 			_logger.LogError(ex, "Failed to send request to POS ({PosUrl})", GetBaseUri());
 
-			// Reads the exception text as the error body, and a null result rethrows the original.
-			var badRequestResponse = JsonSerializer.Deserialize<BadRequestResponseDto>(ex.Message, GlobalJsonSerializerOptions.Options);
+			// Reads the exception text as the error body; a body that is not such JSON, or has no
+			// error message, rethrows the original.
+			BadRequestResponseDto? badRequestResponse = null;
+			try
+			{
+				badRequestResponse = JsonSerializer.Deserialize<BadRequestResponseDto>(ex.Message, GlobalJsonSerializerOptions.Options);
+			}
+			catch (JsonException)
+			{
+			}
 
-			if (badRequestResponse is not null)
+			if (badRequestResponse?.ErrorMessage is not null)
 				throw new NetworkException(HttpStatusCode.BadRequest, badRequestResponse.ErrorMessage);
 
 			throw;
