@@ -23,8 +23,9 @@ internal record AlcoholMarkingPluginData(HashSet<AlcoholMarkingPluginDataItem> I
     }
 
     /// <summary>
-    /// Compares items as sets, ignoring order. A null other equals data with no items.
+    /// Compares items as sets, ignoring order, and hashes them the same way. A null other equals
+    /// data with no items.
     /// </summary>
     public virtual bool Equals(AlcoholMarkingPluginData? other) => Items.SetEquals(other?.Items ?? []);
-    public override int GetHashCode() => Items.GetHashCode();
+    public override int GetHashCode() => Items.Aggregate(0, (hash, item) => hash ^ item.GetHashCode());
 }
