@@ -56,8 +56,9 @@ public class LoyaltyTests
         Assert.Equal(300, Balance(world, "Bonuses"));
 
         // Within the program's limits, but above what the one selected wallet holds.
+        var firstWallet = await BonusWallets(world, 1);
         error = Assert.Throws<PaymentActionFailedException>(() =>
-            world.Host.PaySilently(world.Order.Id, world.LoyaltyType.Id, 400, BonusWallets(world, 1).Result));
+            world.Host.PaySilently(world.Order.Id, world.LoyaltyType.Id, 400, firstWallet));
 
         Assert.Equal(Translate.CardNonSufficientFunds, error.Message);
         Assert.Equal((300, 0), (Balance(world, "Bonuses"), world.Order.Payments.Count));

@@ -33,18 +33,20 @@ internal sealed class JsonDateTimeFormatAttribute : JsonConverterAttribute
 
 internal sealed class DateFormatConverter : JsonConverter<DateTime>
 {
+    private const string Format = "dd.MM.yyyy HH:mm:ss";
+
     public override DateTime Read(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert,
         System.Text.Json.JsonSerializerOptions options)
     {
-        // Parses the fixed "dd.MM.yyyy HH:mm:ss" format used when writing. A null token is passed
-        // on as an empty string and makes ParseExact throw.
-        return DateTime.ParseExact(reader.GetString() ?? string.Empty, "dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+        // Parses the fixed format used when writing. A null token is passed on as an empty string
+        // and makes ParseExact throw.
+        return DateTime.ParseExact(reader.GetString() ?? string.Empty, Format, CultureInfo.InvariantCulture);
     }
 
     public override void Write(System.Text.Json.Utf8JsonWriter writer, DateTime value,
         System.Text.Json.JsonSerializerOptions options)
     {
-        writer.WriteStringValue(value.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+        writer.WriteStringValue(value.ToString(Format, CultureInfo.InvariantCulture));
     }
 }
 
