@@ -74,7 +74,7 @@ var services = plugin.Services;
 var json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 void Print(string job, object? result) => Console.WriteLine($"{job}: {(result as string ?? JsonSerializer.Serialize(result, json))}");
 
-// Loyalty (001)
+// Loyalty
 var posServer = services.GetRequiredService<ICard5PosServer>();
 await services.GetRequiredService<Card5PosConnectionChecker>().CheckConnection("http://127.0.0.1:7001");
 Print("Connection check", "ok");
@@ -95,7 +95,7 @@ catch (PaymentActionFailedException e) // the stand-in's wallets are spent by ea
     Print("Payment refused", e.Message);
 }
 
-// Cloud (002)
+// Cloud
 var cloud = services.GetRequiredService<IWaiterCloudService>();
 await cloud.SendOrder(new OrderDto(host.Restaurant.DepartmentId, host.Restaurant.CompanyName, host.Restaurant.Name, order,
     host.Restaurant, host.Terminal, host.TerminalsGroup));
@@ -105,7 +105,7 @@ await cloud.SendAnotherRoundOfDrinksEvent(new AnotherRoundOfDrinksEventDto(order
 await cloud.SendMenu("""{"categories":["Drinks","Food"]}""", host.Restaurant.DepartmentId);
 Print("Cloud master configuration before any report", await cloud.GetMasterConfiguration(host.Restaurant.DepartmentId, host.TerminalsGroup.Id));
 
-// Alcohol marking (003)
+// Alcohol marking
 services.GetRequiredService<IDraughtBeerService>().FillDraughtBeerData(order.Id, host);
 Print("Draught beer", host.GetOrderExternalData(order.Id, "DraughtBeerAlcoholMarkingPlugin"));
 var commonMarking = services.GetRequiredService<ICommonMarkingService>();
@@ -113,7 +113,7 @@ commonMarking.SetGtinForItem(order.Id, colaItem.Id, "4601234567890");
 commonMarking.EnsureGtinsAreFilled(order.Id);
 Print("Packed drinks", host.GetOrderExternalData(order.Id, "CommonMarkAlcoholMarkingPlugin"));
 
-// Food pairings (004)
+// Food pairings
 var foodPairings = services.GetRequiredService<IFoodPairingsService>();
 var analytics = services.GetRequiredService<IFoodPairingsAnalyticsService>();
 var rule = await foodPairings.CreateFoodPairing(new([lager.Id], [cola.Id]));
