@@ -12,8 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using Arbus.Network;
-using IDisposable = System.IDisposable;
-using IServiceProvider = System.IServiceProvider;
 using Waiter.Shared;
 
 namespace PrireFen;
@@ -210,7 +208,7 @@ public class Card5PaymentProcessor : IPaymentProcessor
         // Missing custom data becomes an empty string. An empty string is not valid JSON, so
         // deserialization throws rather than yielding an empty list, and that reaches the caller
         // as a payment failure.
-        var wallets = JsonSerializer.Deserialize<List<Entities.CachedWallet>>(customData is not null ? customData : string.Empty, GlobalJsonSerializerOptions.Options);
+        var wallets = JsonSerializer.Deserialize<List<Entities.CachedWallet>>(customData ?? string.Empty, GlobalJsonSerializerOptions.Options);
         
         // An empty wallet list "[]" is refused here, since PayOrder reads the first wallet's
         // program type.

@@ -76,7 +76,7 @@ internal class Card5PosServer : ICard5PosServer
         if (cardAdvanced.ConfigurationValid)
             return new Card5Client(await cardAdvanced.GuestFromAdvancedServer(value).ConfigureAwait(false));
 
-        static bool NotFoundOrBadRequest(NetworkException e)
+        static bool IsBadRequest(NetworkException e)
             => e.StatusCode == HttpStatusCode.BadRequest;
 
         Task<Card5Client> FindClient() => FindGuest(value);
@@ -84,7 +84,7 @@ internal class Card5PosServer : ICard5PosServer
             => ForceSyncAndWait(result, retryAttempt);
 
         var policy = Policy<Card5Client>
-            .Handle<NetworkException>(NotFoundOrBadRequest)
+            .Handle<NetworkException>(IsBadRequest)
             .WaitAndRetryAsync(_retryCount, i => TimeSpan.FromMilliseconds(1), OnRetryAsync);
 
         var card5Result = await policy.ExecuteAndCaptureAsync(FindClient).ConfigureAwait(false);

@@ -43,11 +43,11 @@ namespace PrireFen.Network
             
             // The scanned value is appended to Url as is. For example, a Url ending in "/guests/"
             // plus "123" gives ".../guests/123".
-            var getBonusCardsApiEndpoint = new GetGuestFromAdvancedServerApiEndpoint(new Uri(_optionsMonitor.CurrentValue.Url + scannedValue),
+            var getGuestEndpoint = new GetGuestFromAdvancedServerApiEndpoint(new Uri(_optionsMonitor.CurrentValue.Url + scannedValue),
                 _optionsMonitor.CurrentValue.AuthorizationHeader);
             
             // ConfigureAwait(false) means the rest of the method may run off the calling thread.
-            var result = await _httpContext.RunEndpoint(getBonusCardsApiEndpoint).ConfigureAwait(false);
+            var result = await _httpContext.RunEndpoint(getGuestEndpoint).ConfigureAwait(false);
             
             _logger.LogInformation($"Guest '{result.FirstName} {result.LastName}', Phone='{result.Phone}'");
             return result;

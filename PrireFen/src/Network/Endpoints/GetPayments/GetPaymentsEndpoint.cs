@@ -20,7 +20,7 @@ namespace PrireFen.Network.Endpoints.GetPayments
         }
 
         public override TimeSpan Timeout => TimeSpan.FromSeconds(4);
-        public override HttpContent CreateContent() => this.ToJson(new { Request = new { OrderId = _orderId, Wallets = _wallets } });
+        public override HttpContent CreateContent() => ToJson(new { Request = new { OrderId = _orderId, Wallets = _wallets } });
         public class ResponseDto
         {
             /// <summary>
