@@ -88,9 +88,9 @@ internal class DraughtBeerService(
         // Total volume, rounded to 3 decimals with midpoints away from zero, e.g. Amount 2 ×
         // Volume 0.5 = 1.000, and 3 × 0.333 = 0.999.
         var beerAmount = Math.Round(orderItem.Amount * menuItem.Volume, 3, MidpointRounding.AwayFromZero);
-        var item = tapsForItem.Single();
+        var tap = tapsForItem.Single();
         return new DraughtBeerItem(orderItem.Id, orderItem.Product.Id, 
-            CommodityMark: item.CommodityMark,
+            CommodityMark: tap.CommodityMark,
             Amount: orderItem.Amount, 
             Volume: menuItem.Volume, 
             SizeId: orderItem.Size?.Id, 
