@@ -122,7 +122,7 @@ namespace FoodPairings.Services
             // With no master set the local rules stay as they are.
             if (masterConfiguration is null)
             {
-                _logger.LogInformation($"Master configuration not found");
+                _logger.LogInformation("Master configuration not found");
                 return;
             }
             
@@ -131,7 +131,7 @@ namespace FoodPairings.Services
                 .SetConfiguration(masterConfiguration.FoodPairings)
                 .ConfigureAwait(false);
             
-            _logger.LogInformation($"Master food-pairings configuration has applied");
+            _logger.LogInformation("Master food-pairings configuration has applied");
         }
     }
 }

@@ -130,13 +130,13 @@ namespace FoodPairings.Services.Analytics
 
             // Each product id is resolved through the Front API one at a time, repeated ids
             // included; if one lookup throws, the whole report is dropped by the caller's catch.
-            var productsById = foodPairings.Select(MapFoodPairingToDto).ToList();
+            var foodPairingDtos = foodPairings.Select(MapFoodPairingToDto).ToList();
             return new FoodPairingsConfigurationDto(
                 terminal.Id,
                 terminal.Name,
                 restaurant.DepartmentId,
                 restaurant.CompanyName,
-                productsById,
+                foodPairingDtos,
                 restaurant.Name,
                 terminalsGroup.Name,
                 terminalsGroup.Id);

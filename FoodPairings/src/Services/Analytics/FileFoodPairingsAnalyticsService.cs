@@ -79,12 +79,10 @@ internal class FileFoodPairingsAnalyticsService : IFoodPairingsAnalyticsService
         var totalRevenue = group.Sum(x => x.ResultSum);
         var totalDishes = group.Count();
 
-        var stat = new FoodPairingsAnalyticsDto.AnalyticsByWaiter(
+        return new FoodPairingsAnalyticsDto.AnalyticsByWaiter(
             WaiterName: waiterName,
             TotalRevenue: totalRevenue,
             TotalDishes: totalDishes);
-
-        return stat;
     }
 
     /// <summary>
